@@ -1,6 +1,6 @@
 namespace DraveRia
 {
-    using KWorld;
+    using TalviVel;
     using Microsoft.Win32;
     using PeerMedia;
     using System;

@@ -8,7 +8,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using PeerMedia;
-using KWorld;
+using TalviVel;
 using Microsoft.Win32;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -127,6 +127,11 @@ namespace DraveRia
             StopTimer = new DispatcherTimer();
             StopTimer.Interval = new TimeSpan(0, 5, 0);
             StopTimer.Tick += new EventHandler(StopTimer_Tick);
+
+            Timer = new DispatcherTimer();
+            Timer.Interval = new TimeSpan(0, 0, 1);
+            Timer.Tick += new EventHandler(Timer_Tick);
+            Timer.Start();
 
             System.Console.WriteLine("Starttimes = {0}", Starttimes);
             System.Console.WriteLine("StopTimes = {0}", Stoptimes);

@@ -50,14 +50,19 @@ namespace DraveRia
             {
                 try
                 {
-                    // Only index 0 (Discovery) is handled; it hosts DiscoverySF.grBase in its
-                    // scroll viewer. Exceptions are swallowed.
+                    // Index 0 (Discovery) hosts DiscoverySF.grBase and index 1 (Server Setting)
+                    // GmailSettingSF.grBase in their scroll viewers. Exceptions are swallowed.
                     switch (tcSetup.SelectedIndex)
                     {
                         case 0:
                             tbDiscoveryServer.Foreground = Brushes.Blue;
                             tbGmailSetting.Foreground = Brushes.Black;
                             svDiscoveryServer.Content = DiscoverySF.grBase;
+                            break;
+                        case 1:
+                            tbGmailSetting.Foreground = Brushes.Blue;
+                            tbDiscoveryServer.Foreground = Brushes.Black;
+                            svGmailSetup.Content = GmailSettingSF.grBase;
                             break;
                     }
                 }
