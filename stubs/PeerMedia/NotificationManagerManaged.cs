@@ -6,7 +6,7 @@ namespace PeerMedia
 {
     public class NotificationManagerManaged
     {
-        public const string ScanStatus = "PM_Notification_Belongings_Scan_Status";
+        internal const string ScanStatus = "PM_Notification_Belongings_Scan_Status";
         private static readonly NotificationManagerManaged shared = new NotificationManagerManaged();
         private readonly Dictionary<string, List<NotificationHandler>> handlers = new Dictionary<string, List<NotificationHandler>>();
 
