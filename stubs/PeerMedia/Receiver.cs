@@ -43,14 +43,15 @@ namespace PeerMedia
                     {
                         continue;
                     }
+                    string address = fields[1].Trim();
                     Receiver receiver;
-                    if (!known.TryGetValue(fields[1].Trim(), out receiver))
+                    if (!known.TryGetValue(address, out receiver))
                     {
                         receiver = new Receiver();
-                        known[fields[1].Trim()] = receiver;
+                        receiver.Address = address;
+                        known[address] = receiver;
                     }
                     receiver.Name = fields[0].Trim();
-                    receiver.Address = fields[1].Trim();
                     receiver.LoginCode = fields[2].Trim();
                     if (fields.Length < 4 || !uint.TryParse(fields[3], out receiver.Features))
                     {
