@@ -84,14 +84,19 @@ namespace DraveRia
 
         private void btnLangApply_Click(object sender, RoutedEventArgs e)
         {
+            // With no language selected, Apply does nothing.
+            if (this.cbLanguage.SelectedItem == null)
+            {
+                return;
+            }
             RegistryKey key = Registry.CurrentUser.OpenSubKey(InitWindow.RegKey, true);
             // The registry key is opened but never created. If it is missing, the in-memory
             // language still changes but is not saved.
             if (key != null)
             {
                 key.SetValue("Language", this.cbLanguage.SelectedItem);
+                key.Close();
             }
-            // This requires a selected language, because a null SelectedItem makes ToString throw.
             InitWindow.MainPanel.Language = this.cbLanguage.SelectedItem.ToString();
             InitWindow.MainPanel.ResetAllLanguage();
         }

@@ -268,13 +268,13 @@ namespace DraveRia
                     {
                         if (record.jid == rec.jid)
                         {
-                            ServerRecord.Remove(ServerRecord[i]);
                             this.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle,
                                 new Action(delegate()
                                 {
                                     // Invoke waits for the delegate to finish, so the captured i
                                     // still names the removed entry's index.
-                                    cbSelectServer.Items.Remove(cbSelectServer.Items[i]);
+                                    ServerRecord.Remove(ServerRecord[i]);
+                                    cbSelectServer.Items.RemoveAt(i);
                                     if (cbSelectServer.Items.Count > 0)
                                     {
                                         cbSelectServer.SelectedIndex = 0;
@@ -299,11 +299,11 @@ namespace DraveRia
                     {
                         if (record.m_Address == rec.m_Address )
                         {
-                            ServerRecord.Remove(ServerRecord[i]);
                             this.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle,
                                 new Action(delegate()
                                 {
-                                    cbSelectServer.Items.Remove(cbSelectServer.Items[i]);
+                                    ServerRecord.Remove(ServerRecord[i]);
+                                    cbSelectServer.Items.RemoveAt(i);
                                     cbSelectServer.SelectedIndex = 0;
                                 }));
                         }

@@ -82,6 +82,7 @@ namespace DraveRia
                 // Unchecked handlers are attached, so loading the value does not write it back to
                 // the registry.
                 cbSaveLoginData.IsChecked = Convert.ToBoolean(myKey.GetValue("SaveGmailAccount", false));
+                myKey.Close();
             }
             cbSaveLoginData.Checked += new RoutedEventHandler(cbSaveLoginData_Checked);
             cbSaveLoginData.Unchecked += new RoutedEventHandler(cbSaveLoginData_Unchecked);
@@ -132,7 +133,7 @@ namespace DraveRia
                             if (GmailAccountList[i] != "")
                             {
                                 string a = cbGmailUseName.Text;
-                                if (a.Contains(GmailAccountList[i]))
+                                if (a == GmailAccountList[i])
                                 {
                                     IsInList = true;
                                     break;
@@ -181,6 +182,7 @@ namespace DraveRia
             if (myKey != null)
             {
                 myKey.SetValue("SaveGmailAccount", cbSaveLoginData.IsChecked);
+                myKey.Close();
             }
         }
 
@@ -190,6 +192,7 @@ namespace DraveRia
             if (myKey != null)
             {
                 myKey.SetValue("SaveGmailAccount", cbSaveLoginData.IsChecked);
+                myKey.Close();
             }
         }
 

@@ -68,7 +68,13 @@ namespace DraveRia
             if (!IsMutexOpened)
             {
                 MutexSecurity MutexSC = new MutexSecurity();
-                m = new Mutex(true, "DraveRia_MUX");
+                bool createdNew;
+                m = new Mutex(true, "DraveRia_MUX", out createdNew);
+                // Another instance may create the mutex between the open check and this line.
+                if (!createdNew)
+                {
+                    Environment.Exit(0);
+                }
             }
             else
             {
@@ -139,6 +145,12 @@ namespace DraveRia
                 {
                     BackgroundSkin = UIFolder + "\\Background.png";
                 }
+                myKey.Close();
+            }
+            else
+            {
+                // On the first run the key is missing, so the offset comes from the system.
+                GetTimeZoneOffset();
             }
             #endregion
 
@@ -201,11 +213,11 @@ namespace DraveRia
             public Int32 bias;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
             public string standardName;
+            SYSTEMTIME standardDate;
+            public Int32 standardBias;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
             public string daylightName;
-            SYSTEMTIME standardDate;
             SYSTEMTIME daylightDate;
-            public Int32 standardBias;
             public Int32 daylightBias;
         }
     }

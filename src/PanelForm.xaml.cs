@@ -154,6 +154,7 @@ namespace DraveRia
                     {
                         RegistryKey lcid = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Nls\\Language");
                         DeviceLanguage = lcid.GetValue("Default").ToString();
+                        lcid.Close();
                     }
                     catch (Exception ex)
                     {
@@ -168,6 +169,7 @@ namespace DraveRia
                 {
                     Language = Convert.ToString(rk.GetValue("Language", "English"));
                 }
+                rk.Close();
 
             }
             // Reads the same key again for the debug switch; a missing value counts as false.
@@ -175,6 +177,7 @@ namespace DraveRia
             if (rkdebbug != null)
             {
                 Debug = System.Convert.ToBoolean(rkdebbug.GetValue("Debug", false));
+                rkdebbug.Close();
             }
             // ChangeLocation must run before the visibility checks below, because it loads
             // isAllowAdvanceSetting and isConfiguration from Position.ini. ResetLanguage needs
@@ -621,8 +624,8 @@ namespace DraveRia
             notificationManager.PostNotification(NotifyName, obj);
             IsPresentationMode = true;
             IsVideoMode = false;
-            MenuVideoMode.Foreground = new SolidColorBrush(Colors.Red);
-            MenuPresentationMode.Foreground = new SolidColorBrush(Colors.Black);
+            MenuPresentationMode.Foreground = new SolidColorBrush(Colors.Red);
+            MenuVideoMode.Foreground = new SolidColorBrush(Colors.Black);
 
         }
        /// <summary>
@@ -639,8 +642,8 @@ namespace DraveRia
             notificationManager.PostNotification(NotifyName, obj);
             IsPresentationMode = false;
             IsVideoMode = true;
-            MenuPresentationMode.Foreground = new SolidColorBrush(Colors.Red);
-            MenuVideoMode.Foreground = new SolidColorBrush(Colors.Black);
+            MenuVideoMode.Foreground = new SolidColorBrush(Colors.Red);
+            MenuPresentationMode.Foreground = new SolidColorBrush(Colors.Black);
 
         }
         private void MenuPlay_MouseLeftButtonDown(object sender, RoutedEventArgs e)
@@ -1032,6 +1035,9 @@ namespace DraveRia
                                     break;
                             }
                             System.Windows.MessageBox.Show(strRetError);
+                            // No session started, so the panel goes back to its stopped state.
+                            StopStreaming();
+                            return;
                         }
                         // Outside debug mode the Advance Setting item and window are hidden once a
                         // session starts. StopStreaming shows the item again only when
