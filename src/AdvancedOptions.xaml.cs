@@ -36,11 +36,11 @@ namespace DraveRia
             this.btnEncoderOptionsApply.Click += new RoutedEventHandler(this.btnEncoderOptionsApply_Click);
             this.btnEO_Apply.Click += new RoutedEventHandler(this.btnEO_Apply_Click);
             this.btnLangApply.Click += new RoutedEventHandler(this.btnLangApply_Click);
-            Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
-            dictionary2.Add("VALUE", true);
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary.Add("VALUE", true);
             // This is posted with true each time the window is constructed, before the user has
             // made any choice.
-            NotificationManagerManaged.defaultNotificationManager().PostNotification(this.DESKTOP_WIN_OPTIONS_DISABLE_HWACCEL, dictionary2);
+            NotificationManagerManaged.defaultNotificationManager().PostNotification(this.DESKTOP_WIN_OPTIONS_DISABLE_HWACCEL, dictionary);
             // Outside debug mode, the timing grid and both encoder tabs are collapsed, leaving
             // only Performance, Account and Language.
             if (InitWindow.MainPanel.Debug)
@@ -56,16 +56,16 @@ namespace DraveRia
                 this.tbEncoderOptions.Visibility = Visibility.Collapsed;
             }
             GetIniFile file = new GetIniFile(System.Windows.Forms.Application.StartupPath + @"\Language\Lang.ini");
-            int intValue = file.GetIntValue("List", "Count", 1);
+            int count = file.GetIntValue("List", "Count", 1);
             // List entries are keyed "1" to "Count", so index i reads key i + 1. A missing entry
             // falls back to "English", and a Count of 0 or less adds no items.
-            for (int i = 0; i < intValue; i++)
+            for (int i = 0; i < count; i++)
             {
-                string strValue = file.GetStrValue("List", (i + 1).ToString(), "English");
-                this.cbLanguage.Items.Add(strValue);
+                string languageName = file.GetStrValue("List", (i + 1).ToString(), "English");
+                this.cbLanguage.Items.Add(languageName);
                 // The selection is set only when the current language matches an entry. With
                 // duplicate names the last match wins, and with no match nothing is selected.
-                if (InitWindow.MainPanel.Language == strValue)
+                if (InitWindow.MainPanel.Language == languageName)
                 {
                     this.cbLanguage.SelectedIndex = i;
                 }
@@ -128,44 +128,41 @@ namespace DraveRia
 
         private void btnPerformanceApply_Click(object sender, RoutedEventArgs e)
         {
-            Dictionary<string, object> dictionary;
-            string paramter_VSP_CONFIG_VSPFILTER_NAME = this.VSCONFIG_DEFAULT;
-            string paramter_PM_VSP_CONFIG_VSVIDEOENCODER_NAME = this.VSCONFIG_DEFAULT;
-            NotificationManagerManaged managed = NotificationManagerManaged.defaultNotificationManager();
-            bool? isChecked = this.cbHwEncoder.IsChecked;
+            string filterName = this.VSCONFIG_DEFAULT;
+            string encoderName = this.VSCONFIG_DEFAULT;
+            NotificationManagerManaged notificationManager = NotificationManagerManaged.defaultNotificationManager();
             // Only an explicit true counts as checked. False and the indeterminate null both take
             // the else branch.
-            if ((isChecked.GetValueOrDefault() == true) && isChecked.HasValue)
+            if (this.cbHwEncoder.IsChecked == true)
             {
                 // When hardware encoding is on but None is selected, both names stay Default, the
                 // same as when hardware encoding is off.
                 if (this.cbHwEncoderSelection.SelectedItem == this.itemHwEncoder_None)
                 {
-                    paramter_VSP_CONFIG_VSPFILTER_NAME = this.VSCONFIG_DEFAULT;
-                    paramter_PM_VSP_CONFIG_VSVIDEOENCODER_NAME = this.VSCONFIG_DEFAULT;
+                    filterName = this.VSCONFIG_DEFAULT;
+                    encoderName = this.VSCONFIG_DEFAULT;
                 }
                 else if (this.cbHwEncoderSelection.SelectedItem == this.itemHwEncoder_Intel)
                 {
-                    paramter_VSP_CONFIG_VSPFILTER_NAME = "VSP_Filter_IPPNV12";
-                    paramter_PM_VSP_CONFIG_VSVIDEOENCODER_NAME = "VideoStream_Encoder_Video_MFX264";
+                    filterName = "VSP_Filter_IPPNV12";
+                    encoderName = "VideoStream_Encoder_Video_MFX264";
                 }
             }
             else
             {
-                paramter_VSP_CONFIG_VSPFILTER_NAME = this.VSCONFIG_DEFAULT;
-                paramter_PM_VSP_CONFIG_VSVIDEOENCODER_NAME = this.VSCONFIG_DEFAULT;
+                filterName = this.VSCONFIG_DEFAULT;
+                encoderName = this.VSCONFIG_DEFAULT;
             }
-            dictionary = new Dictionary<string, object>();
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
             // The encoder name is posted before the filter name, and both are posted on every
             // Apply, even when unchanged.
-            dictionary.Add("VALUE", paramter_PM_VSP_CONFIG_VSVIDEOENCODER_NAME);
-            managed.PostNotification(this.PM_VSP_CONFIG_VSVIDEOENCODER_NAME, dictionary);
+            dictionary.Add("VALUE", encoderName);
+            notificationManager.PostNotification(this.PM_VSP_CONFIG_VSVIDEOENCODER_NAME, dictionary);
             dictionary = new Dictionary<string, object>();
-            dictionary.Add("VALUE", paramter_VSP_CONFIG_VSPFILTER_NAME);
-            managed.PostNotification(this.PM_VSP_CONFIG_VSPFILTER_NAME, dictionary);
+            dictionary.Add("VALUE", filterName);
+            notificationManager.PostNotification(this.PM_VSP_CONFIG_VSPFILTER_NAME, dictionary);
             dictionary = new Dictionary<string, object>();
-            isChecked = this.cbDisableAero.IsChecked;
-            if ((isChecked.GetValueOrDefault() == true) && isChecked.HasValue)
+            if (this.cbDisableAero.IsChecked == true)
             {
                 // Aero is always posted with an explicit bool, so an unchecked box sends false
                 // rather than being omitted.
@@ -175,20 +172,20 @@ namespace DraveRia
             {
                 dictionary.Add("VALUE", false);
             }
-            managed.PostNotification(this.DESKTOP_WIN_OPTIONS_DISABLE_AERO, dictionary);
+            notificationManager.PostNotification(this.DESKTOP_WIN_OPTIONS_DISABLE_AERO, dictionary);
             MessageBox.Show(InitWindow.MainPanel.GetLanuageString("Information", "Will take effect at next connection."), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
         }
 
         private void btnEO_Apply_Click(object sender, RoutedEventArgs e)
         {
-            NotificationManagerManaged managed = NotificationManagerManaged.defaultNotificationManager();
+            NotificationManagerManaged notificationManager = NotificationManagerManaged.defaultNotificationManager();
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
-            uint num = 0;
+            uint flags = 0;
             // None sets no profile bit and adds no profile key. The other items map in list order
             // from 1 to 4.
             if (this.cbEO_Profile.SelectedItem != this.itmEOProfile_None)
             {
-                num |= 0x4000;
+                flags |= 0x4000;
                 if (this.cbEO_Profile.SelectedItem == this.itmEOProfile_Baseline)
                 {
                     dictionary.Add("PM_VS_VideoEncoder_Option_Profile", 1);
@@ -208,26 +205,25 @@ namespace DraveRia
             }
             if (this.tbEO_BitRate.Text != "")
             {
-                num |= 2;
+                flags |= 2;
                 dictionary.Add("PM_VS_VideoEncoder_Option_BitRate", Convert.ToInt32(this.tbEO_BitRate.Text));
             }
             // Flags is a uint bitmask with one bit for each option key in the dictionary: 0x4000
             // profile and 2 bit rate. For example, Main with bit rate 2000 gives Flags 0x4002,
             // Profile 2 and BitRate 2000. An empty field sets no bit and adds no key.
-            dictionary.Add("PM_VS_VideoEncoder_Option_Flags", num);
-            string nName = "PM_VS_VideoEncoder_OptionSet_OEM";
-            managed.PostNotification(nName, dictionary);
+            dictionary.Add("PM_VS_VideoEncoder_Option_Flags", flags);
+            notificationManager.PostNotification("PM_VS_VideoEncoder_OptionSet_OEM", dictionary);
             MessageBox.Show(InitWindow.MainPanel.GetLanuageString("Information", "Will take effect at next connection."), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
         }
 
         private void btnEncoderOptionsApply_Click(object sender, RoutedEventArgs e)
         {
-            NotificationManagerManaged managed = NotificationManagerManaged.defaultNotificationManager();
+            NotificationManagerManaged notificationManager = NotificationManagerManaged.defaultNotificationManager();
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
-            uint num = 0;
+            uint flags = 0;
             if (this.cbProfile.SelectedItem != this.itmProfile_None)
             {
-                num |= 0x4000;
+                flags |= 0x4000;
                 if (this.cbProfile.SelectedItem == this.itmProfile_baseline)
                 {
                     dictionary.Add("PM_VS_VideoEncoder_Option_Profile", 1);
@@ -248,7 +244,7 @@ namespace DraveRia
             // Preset items map in list order to speed codes 1 to 5.
             if (this.cbPreset.SelectedItem != this.itmPreset_None)
             {
-                num |= 0x2000;
+                flags |= 0x2000;
                 if (this.cbPreset.SelectedItem == this.itmPreset_ultrafast)
                 {
                     dictionary.Add("PM_VS_VideoEncoder_Option_Speed", 1);
@@ -273,7 +269,7 @@ namespace DraveRia
             // Tune items map in list order to codes 1 to 8.
             if (this.cbTune.SelectedItem != this.itmTune_None)
             {
-                num |= 0x1000;
+                flags |= 0x1000;
                 if (this.cbTune.SelectedItem == this.itmTune_film)
                 {
                     dictionary.Add("PM_VS_VideoEncoder_Option_Tune", 1);
@@ -309,7 +305,7 @@ namespace DraveRia
             }
             if (this.cbModelSelection.SelectedItem != this.itmRCMode_None)
             {
-                num |= 1;
+                flags |= 1;
                 if (this.cbModelSelection.SelectedItem == this.itmRCMode_CQP)
                 {
                     // Rate-control codes do not follow the list order: CQP is 0, CRF is 1 and ABR
@@ -330,59 +326,59 @@ namespace DraveRia
             // the dictionary is posted only at the end, one bad field means nothing is posted.
             if (this.tbBitRate.Text != "")
             {
-                num |= 2;
+                flags |= 2;
                 dictionary.Add("PM_VS_VideoEncoder_Option_BitRate", Convert.ToInt32(this.tbBitRate.Text));
             }
             if (this.tbQP.Text != "")
             {
-                num |= 4;
+                flags |= 4;
                 dictionary.Add("PM_VS_VideoEncoder_Option_QP", Convert.ToInt32(this.tbQP.Text));
             }
             if (this.tbIpratio.Text != "")
             {
-                num |= 8;
+                flags |= 8;
                 dictionary.Add("PM_VS_VideoEncoder_Option_ip_factor", float.Parse(this.tbIpratio.Text));
             }
             if (this.tbPbratio.Text != "")
             {
-                num |= 0x10;
+                flags |= 0x10;
                 dictionary.Add("PM_VS_VideoEncoder_Option_pb_factor", float.Parse(this.tbPbratio.Text));
             }
             if (this.tbVBVMaxRate.Text != "")
             {
-                num |= 0x80;
+                flags |= 0x80;
                 dictionary.Add("PM_VS_VideoEncoder_Option_vbv_max_bitrate", Convert.ToInt32(this.tbVBVMaxRate.Text));
             }
             if (this.tbVBVBufferSize.Text != "")
             {
-                num |= 0x40;
+                flags |= 0x40;
                 dictionary.Add("PM_VS_VideoEncoder_Option_vbv_buffer_size", Convert.ToInt32(this.tbVBVBufferSize.Text));
             }
             if (this.tbCRF.Text != "")
             {
-                num |= 0x20;
+                flags |= 0x20;
                 dictionary.Add("PM_VS_VideoEncoder_Option_rf_constant", float.Parse(this.tbCRF.Text));
             }
             if (this.tbIntraRefresh.Text != "")
             {
-                num |= 0x100;
+                flags |= 0x100;
                 dictionary.Add("PM_VS_VideoEncoder_Option_intra_refresh", Convert.ToInt32(this.tbIntraRefresh.Text));
             }
             if (this.tbDeblocking.Text != "")
             {
-                num |= 0x200;
+                flags |= 0x200;
                 dictionary.Add("PM_VS_VideoEncoder_Option_deblocking", Convert.ToInt32(this.tbDeblocking.Text));
             }
             if (this.tbThread.Text != "")
             {
-                num |= 0x800;
+                flags |= 0x800;
                 dictionary.Add("PM_VS_VideoEncoder_Option_nThread", Convert.ToInt32(this.tbThread.Text));
             }
             // The slice-thread setting is sent as an int, 1 for True and 0 for False, not as a
             // bool.
             if (this.cbUseSlicedThread.SelectedItem != this.itmSliceThread_None)
             {
-                num |= 0x400;
+                flags |= 0x400;
                 if (this.cbUseSlicedThread.SelectedItem == this.itmSliceThread_True)
                 {
                     dictionary.Add("PM_VS_VideoEncoder_Option_bSliceThread", 1);
@@ -396,11 +392,10 @@ namespace DraveRia
             // buffer size, 0x80 vbv max rate, 0x100 intra refresh, 0x200 deblocking, 0x400 slice
             // thread, 0x800 thread count, 0x1000 tune, 0x2000 speed and 0x4000 profile. A new
             // option needs both its key and its own unused bit.
-            dictionary.Add("PM_VS_VideoEncoder_Option_Flags", num);
+            dictionary.Add("PM_VS_VideoEncoder_Option_Flags", flags);
             // This posts to a different notification name than the Encoder Options tab, so the two
             // Apply buttons feed separate option sets.
-            string nName = "PM_VS_VideoEncoder_OptionSet_PMPlayer";
-            managed.PostNotification(nName, dictionary);
+            notificationManager.PostNotification("PM_VS_VideoEncoder_OptionSet_PMPlayer", dictionary);
             MessageBox.Show(InitWindow.MainPanel.GetLanuageString("Information", "Will take effect at next connection."), "", MessageBoxButton.OK, MessageBoxImage.Exclamation);
         }
 
@@ -485,7 +480,7 @@ namespace DraveRia
             base.Dispatcher.Invoke(new Action(delegate {
                 this.lbFinalStartTimes.Content = InitWindow.MainPanel.Starttimes;
                 this.lbFinalStopTimes.Content = InitWindow.MainPanel.Stoptimes;
-            }), DispatcherPriority.ApplicationIdle, new object[0]);
+            }), DispatcherPriority.ApplicationIdle);
         }
     }
 }
