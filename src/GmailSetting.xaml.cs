@@ -56,16 +56,16 @@ namespace DraveRia
             InitializeComponent();
 
 
-            NotificationManagerManaged nPlayer = NotificationManagerManaged.defaultNotificationManager();
-            nPlayer.AddNotification(PM_NOTIFICATION_DOMAIN_STATUS_CHANGE, new NotificationHandler(OnLanDomainStatusChange));
-            nPlayer.AddNotification(PM_NOTIFICATION_JINGLEDOMAIN_STATUS_CHANGE, new NotificationHandler(OnJingleDomainStatusChange));
-            nPlayer.AddNotification("Notification_CheckPoints", new NotificationHandler(ConnectShowVideo));
+            NotificationManagerManaged notificationManager = NotificationManagerManaged.defaultNotificationManager();
+            notificationManager.AddNotification(PM_NOTIFICATION_DOMAIN_STATUS_CHANGE, new NotificationHandler(OnLanDomainStatusChange));
+            notificationManager.AddNotification(PM_NOTIFICATION_JINGLEDOMAIN_STATUS_CHANGE, new NotificationHandler(OnJingleDomainStatusChange));
+            notificationManager.AddNotification("Notification_CheckPoints", new NotificationHandler(ConnectShowVideo));
 
             LogPath = InitWindow.SettingFolder + "PMPlayer.log";
             Dictionary<System.String, Object> theData = new Dictionary<System.String, Object>();
             theData.Add("VALUE", LogPath);
             String theNotification = "PM_Player_Config_LogFile";
-            nPlayer.PostNotification(theNotification, theData);
+            notificationManager.PostNotification(theNotification, theData);
 
             m_pPMPlayer = new PMPlayerManaged();
             m_pPMPlayer.Init();
@@ -132,8 +132,7 @@ namespace DraveRia
                         {
                             if (GmailAccountList[i] != "")
                             {
-                                string a = cbGmailUseName.Text;
-                                if (a == GmailAccountList[i])
+                                if (cbGmailUseName.Text == GmailAccountList[i])
                                 {
                                     IsInList = true;
                                     break;
@@ -351,9 +350,8 @@ namespace DraveRia
                     // streaming window is closed.
                     m_pBelongingsManager.StartScanBelongings();
                 };
-                System.Windows.Threading.Dispatcher UIDispatcher = this.Dispatcher;
                 // This blocks the caller until the UI thread is idle and the action has run.
-                UIDispatcher.Invoke(showAction, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
+                this.Dispatcher.Invoke(showAction, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
             }
         }
 
