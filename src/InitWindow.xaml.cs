@@ -21,7 +21,7 @@ namespace DraveRia
         public static string BackgroundSkin = UIFolder + "\\Background.png";
 
 
-        public static string SettingFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData).ToString() + "\\Renmelio" + "\\ScreenShare\\";
+        public static string SettingFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Renmelio" + "\\ScreenShare\\";
         public static string StartFolder = Directory.GetCurrentDirectory();
         /// <summary>
         /// Created during static initialization, before any InitWindow constructor runs.
@@ -34,7 +34,7 @@ namespace DraveRia
 
         public static int FormWidth = 450;
         public static int FormHeight = 253;
-        public static String HostName = Environment.MachineName.ToString();
+        public static String HostName = Environment.MachineName;
 
         public static int SetupWidth = 569;
         public static int SetupHeight = 600;
@@ -67,7 +67,6 @@ namespace DraveRia
 
             if (!IsMutexOpened)
             {
-                MutexSecurity MutexSC = new MutexSecurity();
                 bool createdNew;
                 m = new Mutex(true, "DraveRia_MUX", out createdNew);
                 // Another instance may create the mutex between the open check and this line.

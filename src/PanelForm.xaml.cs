@@ -156,13 +156,13 @@ namespace DraveRia
                         DeviceLanguage = lcid.GetValue("Default").ToString();
                         lcid.Close();
                     }
-                    catch (Exception ex)
+                    catch
                     {
                         
                     }
-                    GetIniFile mGetIniFile = new GetIniFile(System.Windows.Forms.Application.StartupPath + "\\Language\\Lang.ini");
-                    Language = (String)mGetIniFile.GetStrValue("Language", DeviceLanguage, "English");
-                    mGetIniFile.Dispose();
+                    GetIniFile getIniFile = new GetIniFile(System.Windows.Forms.Application.StartupPath + "\\Language\\Lang.ini");
+                    Language = getIniFile.GetStrValue("Language", DeviceLanguage, "English");
+                    getIniFile.Dispose();
                     
                 }
                 else
@@ -1279,13 +1279,13 @@ namespace DraveRia
             if (File.Exists(System.Windows.Forms.Application.StartupPath + "\\Language\\" + Language + ".lng"))
             {
 
-                GetIniFile m_GetIniFile = new GetIniFile(System.Windows.Forms.Application.StartupPath + "\\Language\\" + Language + ".lng");
-                String ReachLanguage = Convert.ToString(m_GetIniFile.GetStrValue("Language", index, String.Empty)); ;
-                if (ReachLanguage == String.Empty)
+                GetIniFile getIniFile = new GetIniFile(System.Windows.Forms.Application.StartupPath + "\\Language\\" + Language + ".lng");
+                String LanguageString = getIniFile.GetStrValue("Language", index, String.Empty);
+                if (LanguageString == String.Empty)
                 {
-                    ReachLanguage = Defaultstring;
+                    LanguageString = Defaultstring;
                 }
-                return ReachLanguage;
+                return LanguageString;
             }
 
             return Defaultstring;
